@@ -1,0 +1,76 @@
+using ComboRox.Core;
+using ComboRox.Models;
+using ComboRox.Models.JsonObjects;
+using DemosAPI.Models;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Web.Http;
+
+namespace DemosAPI.Controllers
+{
+    public class CarsController : ApiController
+    {
+        #region Get Methods
+        /// <summary>
+        /// Static so every request's controller instance shares one list; List&lt;T&gt; is not
+        /// synchronized, so concurrent Insert or Update calls can interleave.
+        /// </summary>
+        private static List<CarsModel> Data = new List<CarsModel>
+        {
+            new CarsModel { Id = Guid.NewGuid(), Make = "Opel", Model = "Astra"},
+            new CarsModel { Id = Guid.NewGuid(), Make = "Mercedes", Model = "c220" },
+            new CarsModel { Id = Guid.NewGuid(), Make = "KIA", Model = "Sportage" },
+            new CarsModel { Id = Guid.NewGuid(), Make = "Audi", Model = "A8" },
+            new CarsModel { Id = Guid.NewGuid(), Make = "Ford", Model = "Focus" },
+            new CarsModel { Id = Guid.NewGuid(), Make = "Toyota", Model = "Auris" },
+            new CarsModel { Id = Guid.NewGuid(), Make = "BMW", Model = "320" },
+            new CarsModel { Id = Guid.NewGuid(), Make = "Reno", Model = "Laguna" }
+        };
+
+        public IEnumerable<CarsModel> GetAll()
+        {
+            return Data;
+        }
+
+        /// <summary>
+        /// Api for ComboBox
+        /// </summary>
+        public IResultData Get([FromUriAttribute]ComboRequestJson request)
+        {
+            // Filtering and paging are done by DataPreparation over the whole list on each call.
+            return DataPreparation.Prepare<CarsModel>(Data, request);
+        }
+        #endregion
+        #region Operations
+        /// <summary>
+        /// A null body adds nothing and returns null; duplicate ids are added as separate entries.
+        /// </summary>
+        public CarsModel Insert(CarsModel car)
+        {
+            if (null != car)
+            {
+                Data.Add(car);
+                return car;
+            }
+            else
+                return null;
+        }
+
+        /// <summary>
+        /// Each item must match an existing Id; FirstOrDefault returns null otherwise, and the
+        /// assignment below throws. Items before the failing one stay updated.
+        /// </summary>
+        public void Update(List<CarsModel> car)
+        {
+            foreach (var item in car)
+            {
+                var el = Data.FirstOrDefault(x => x.Id == item.Id);
+                el.Make = item.Make;
+                el.Model = item.Model;
+                el.Price = item.Price;
+            }
+        }
+        #endregion
+    }
+}
