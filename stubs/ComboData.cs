@@ -1,7 +1,6 @@
-// Stand-in for the combo-box data library that CarsController imports; no registry serves it.
+// Stand-in for the combo-box data library, which no registry serves.
 using ComboRox.Models;
 using ComboRox.Models.JsonObjects;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -19,13 +18,11 @@ namespace ComboRox.Models
 {
     public interface IResultData
     {
-        IEnumerable Data { get; }
-        int Total { get; }
     }
 
     public class ResultData : IResultData
     {
-        public IEnumerable Data { get; set; }
+        public object Data { get; set; }
         public int Total { get; set; }
     }
 }

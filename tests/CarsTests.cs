@@ -42,8 +42,8 @@ namespace DemosAPI.Tests
             var id = "{\"Id\":\"" + Guid.NewGuid() + "\"";
             await Post("api/cars/insert", id + "}");
             await Post("api/cars/update", "[" + id + ",\"Model\":\"Multipla\"}]");
+            Assert.Equal(404, (int)(await Post("api/cars/update", "[" + id + "},{\"Id\":\"" + Guid.NewGuid() + "\"}]")).StatusCode);
             Assert.Contains("\"Multipla\"", await client.GetStringAsync("api/cars/getall"));
-            Assert.Equal(500, (int)(await Post("api/cars/update", "[{\"Id\":\"" + Guid.NewGuid() + "\"}]")).StatusCode);
         }
 
         [Fact]

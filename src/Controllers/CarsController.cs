@@ -5,6 +5,7 @@ using DemosAPI.Models;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
 using System.Web.Http;
 
 namespace DemosAPI.Controllers
@@ -13,8 +14,7 @@ namespace DemosAPI.Controllers
     {
         #region Get Methods
         /// <summary>
-        /// Static so every request's controller instance shares one list; List&lt;T&gt; is not
-        /// synchronized, so concurrent Insert or Update calls can interleave.
+        /// Static so every request's controller instance shares one list; each use locks it.
         /// </summary>
         private static List<CarsModel> Data = new List<CarsModel>
         {
@@ -30,7 +30,8 @@ namespace DemosAPI.Controllers
 
         public IEnumerable<CarsModel> GetAll()
         {
-            return Data;
+            lock (Data)
+                return Data.ToList();
         }
 
         /// <summary>
@@ -39,7 +40,8 @@ namespace DemosAPI.Controllers
         public IResultData Get([FromUriAttribute]ComboRequestJson request)
         {
             // Filtering and paging are done by DataPreparation over the whole list on each call.
-            return DataPreparation.Prepare<CarsModel>(Data, request);
+            lock (Data)
+                return DataPreparation.Prepare<CarsModel>(Data, request);
         }
         #endregion
         #region Operations
@@ -50,7 +52,8 @@ namespace DemosAPI.Controllers
         {
             if (null != car)
             {
-                Data.Add(car);
+                lock (Data)
+                    Data.Add(car);
                 return car;
             }
             else
@@ -58,17 +61,21 @@ namespace DemosAPI.Controllers
         }
 
         /// <summary>
-        /// Each item must match an existing Id; FirstOrDefault returns null otherwise, and the
-        /// assignment below throws. Items before the failing one stay updated.
+        /// Each item must match an existing Id, else none is updated (404).
         /// </summary>
         public void Update(List<CarsModel> car)
         {
-            foreach (var item in car)
+            lock (Data)
             {
-                var el = Data.FirstOrDefault(x => x.Id == item.Id);
-                el.Make = item.Make;
-                el.Model = item.Model;
-                el.Price = item.Price;
+                if (car.Any(item => !Data.Any(x => x.Id == item.Id)))
+                    throw new HttpResponseException(HttpStatusCode.NotFound);
+                foreach (var item in car)
+                {
+                    var el = Data.FirstOrDefault(x => x.Id == item.Id);
+                    el.Make = item.Make;
+                    el.Model = item.Model;
+                    el.Price = item.Price;
+                }
             }
         }
         #endregion
