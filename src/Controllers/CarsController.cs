@@ -37,11 +37,11 @@ namespace DemosAPI.Controllers
         /// <summary>
         /// Api for ComboBox
         /// </summary>
-        public IResultData Get([FromUriAttribute]ComboRequestJson request)
+        public IResultData Get([FromUri]ComboRequestJson request)
         {
             // Filtering and paging are done by DataPreparation over the whole list on each call.
             lock (Data)
-                return DataPreparation.Prepare<CarsModel>(Data, request);
+                return DataPreparation.Prepare(Data, request);
         }
         #endregion
         #region Operations
@@ -63,13 +63,13 @@ namespace DemosAPI.Controllers
         /// <summary>
         /// Each item must match an existing Id, else none is updated (404).
         /// </summary>
-        public void Update(List<CarsModel> car)
+        public void Update(List<CarsModel> cars)
         {
             lock (Data)
             {
-                if (car.Any(item => !Data.Any(x => x.Id == item.Id)))
+                if (cars.Any(item => !Data.Any(x => x.Id == item.Id)))
                     throw new HttpResponseException(HttpStatusCode.NotFound);
-                foreach (var item in car)
+                foreach (var item in cars)
                 {
                     var el = Data.FirstOrDefault(x => x.Id == item.Id);
                     el.Make = item.Make;
