@@ -1,7 +1,6 @@
 using Microsoft.Owin;
 using System.Diagnostics;
 using System.Threading.Tasks;
-using Trace = System.Diagnostics.Trace;
 
 namespace DemosAPI.Middlewares
 {
@@ -9,11 +8,11 @@ namespace DemosAPI.Middlewares
     {
         public TraceRequests(OwinMiddleware next) : base(next) { }
 
-        public  async override Task Invoke(IOwinContext context)
+        public override async Task Invoke(IOwinContext context)
         {
             // The path is written only after the rest of the pipeline completes, so a request that
             // throws downstream is not logged.
-            await base.Next.Invoke(context);
+            await Next.Invoke(context);
             Trace.WriteLine(context.Request.Uri.LocalPath, "RequestedUrl");
         }
     }
