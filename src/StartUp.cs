@@ -1,4 +1,6 @@
 using DemosAPI.Middlewares;
+using Microsoft.Owin;
+using Microsoft.Owin.FileSystems;
 using Microsoft.Owin.StaticFiles;
 using Owin;
 using System.Web.Http;
@@ -23,8 +25,8 @@ namespace DemosAPI
             // precedence. The root is relative to the working directory.
             application.UseStaticFiles(new StaticFileOptions
             {
-                RequestPath = Microsoft.Owin.PathString.Empty,
-                FileSystem = new Microsoft.Owin.FileSystems.PhysicalFileSystem(@"../../")
+                RequestPath = PathString.Empty,
+                FileSystem = new PhysicalFileSystem(@"../../")
             });
 
             application.UseWebApi(config);
